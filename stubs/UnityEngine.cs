@@ -44,8 +44,7 @@ namespace UnityEngine {
     }
 
     static GameObject Copy(GameObject source, Transform parent) {
-      GameObject copy = new GameObject(source.name) { layer = source.layer };
-      copy.active = source.active;
+      GameObject copy = new GameObject(source.name) { layer = source.layer, active = source.active };
       copy.transform.parent = parent;
       copy.transform.localPosition = source.transform.localPosition;
       copy.transform.localRotation = source.transform.localRotation;

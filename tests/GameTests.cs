@@ -40,7 +40,6 @@ public abstract class Playing {
     UnityEngine.Object.Destroy(ammo, 0.1f);
     return Play("wait 1");
   }
-
 }
 
 public class MenuJobs : Playing {
@@ -145,7 +144,7 @@ public class GameJobs : Playing {
   }
 
   [Fact]
-  public void EachMobFiresFromItsShooterPointEveryPointEightSeconds() {
+  public void AMobClosesInAndFiresFromItsShooterPointEveryPointEightSeconds() {
     StartGame();
     Play("wait 137");
     Assert.Equal(1, Engine.Objects.Count(g => g.layer == 10));
@@ -153,6 +152,10 @@ public class GameJobs : Playing {
     Assert.Equal(1, Engine.Objects.Count(g => g.layer == 10));
     Play("wait 12");
     Assert.Equal(2, Engine.Objects.Count(g => g.layer == 10));
+    Transform mob = Find("Mob(Clone)").transform;
+    Vector3 toPlayer = (Find("Ship").transform.position - mob.position).normalized;
+    Assert.True(Vector3.Dot(mob.forward, toPlayer) > 0.7f);
+    Assert.True(Vector3.Dot(mob.rigidbody.velocity, toPlayer) > 1);
   }
 
   [Fact]
