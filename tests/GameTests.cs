@@ -32,6 +32,12 @@ public abstract class Playing {
   protected static int Clones(string name) => Engine.Objects.Count(g => g.name == name + "(Clone)");
   protected string StartGame() => Start("press Engage\nwait 230");
 
+  protected BasicMob FirstMob() {
+    StartGame();
+    Play("wait 137");
+    return Get<BasicMob>("Mob(Clone)");
+  }
+
   // Puts a shot of that layer on the target, as fire that reaches it.
   protected string Hit(GameObject target, int layer) {
     GameObject ammo = new GameObject("Ammo") { layer = layer };
@@ -204,9 +210,7 @@ public class Rules : Playing {
 
   [Fact]
   public void AmmoHittingAMobIsRemovedAndTheShieldDividesTheDamage() {
-    StartGame();
-    Play("wait 137");
-    BasicMob mob = Get<BasicMob>("Mob(Clone)");
+    BasicMob mob = FirstMob();
     mob.ShieldStrength = 1.5f;
     Hit(mob.gameObject, 9);
     Assert.Equal(80, mob.Health);
@@ -216,9 +220,7 @@ public class Rules : Playing {
 
   [Fact]
   public void AMobLeftBehindIsRemovedWithoutExploding() {
-    StartGame();
-    Play("wait 137");
-    BasicMob mob = Get<BasicMob>("Mob(Clone)");
+    BasicMob mob = FirstMob();
     mob.Health = 0;
     mob.transform.position = Find("Ships").transform.position - new Vector3(0, 0, 6);
     Assert.DoesNotContain("Explosion at", Play("wait 2"));
