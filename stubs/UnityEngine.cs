@@ -100,11 +100,7 @@ namespace UnityEngine {
 
     public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(g => g.name == name);
 
-    public void SendMessage(string message) {
-      foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList()) {
-        Engine.Send(b, message);
-      }
-    }
+    public void SendMessage(string message) { Engine.SendAll(this, message); }
   }
 
   public class Component : Object {
@@ -328,8 +324,9 @@ namespace UnityEngine {
     }
 
     public static int SelectionGrid(int selected, string[] texts, int columns) {
-      if (Array.IndexOf(texts, GUI.pressed) >= 0) {
-        selected = Array.IndexOf(texts, GUI.pressed);
+      int pressed = Array.IndexOf(texts, GUI.pressed);
+      if (pressed >= 0) {
+        selected = pressed;
       }
       Put(string.Join(" ", texts.Select((t, i) => i == selected ? "[*" + t + "*]" : "[" + t + "]")));
       return selected;

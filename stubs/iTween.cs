@@ -11,7 +11,7 @@ public class iTween : MonoBehaviour {
   Hashtable args;
   bool move;
   float elapsed;
-  Quaternion startRotation;
+  Quaternion startRotation, targetRotation;
 
   public static Hashtable Hash(params object[] pairs) {
     Hashtable hash = new Hashtable();
@@ -48,6 +48,7 @@ public class iTween : MonoBehaviour {
 
   public void Start() {
     startRotation = transform.rotation;
+    targetRotation = Quaternion.Euler(TargetAngles());
   }
 
   public void Update() {
@@ -60,7 +61,7 @@ public class iTween : MonoBehaviour {
         transform.rotation = Quaternion.LookRotation(ahead);
       }
     } else {
-      transform.rotation = Quaternion.Slerp(startRotation, Quaternion.Euler(TargetAngles()), t);
+      transform.rotation = Quaternion.Slerp(startRotation, targetRotation, t);
     }
     if (t >= 1) {
       Stop();
