@@ -70,7 +70,7 @@ public class FlightControl : MonoBehaviour {
   }
 
   protected Vector3 CurrentVelocity() {
-    return this.rigidbody.GetRelativePointVelocity(transform.position);
+    return this.rigidbody.GetRelativePointVelocity(Vector3.zero);
   }
 
   protected void Thrust(float amount) {

@@ -20,7 +20,8 @@ public class GameSettings: MonoBehaviour {
     GameObject container = GameObject.Find("Ships");
     Debug.Log(container);
     Debug.Log("Selected Ship: " + SelectedShip);
-    GameObject obj = GameObject.Find(SelectedShip).gameObject;
+    // The ship waits inactive under Ships/Ship, where GameObject.Find does not look.
+    GameObject obj = container.transform.Find("Ship/" + SelectedShip).gameObject;
     Debug.Log(obj);
     obj.SetActive(true);
   }

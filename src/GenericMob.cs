@@ -32,6 +32,7 @@ public abstract class GenericMob : MonoBehaviour {
     Ship = GameObject.Find("Ship");
     GameController = GameObject.Find("GameController").GetComponent<GameController>();
     SetupDamage();
+    CalculatePlayerDistance();
     FacePlayer(true);
   }
 

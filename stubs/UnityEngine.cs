@@ -98,7 +98,8 @@ namespace UnityEngine {
       return c;
     }
 
-    public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(g => g.name == name);
+    // Finds active objects only, as the engine does.
+    public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
     public void SendMessage(string message) { Engine.SendAll(this, message); }
   }
@@ -150,6 +151,8 @@ namespace UnityEngine {
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 forward => rotation * Vector3.forward;
     public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+    // A child by name or by path ("Ship/Stumpy"), active or not.
+    public Transform Find(string path) => path.Split('/').Aggregate(this, (t, name) => t?.children.FirstOrDefault(c => c.name == name));
     public void Rotate(Vector3 axis, float degrees) { localRotation = localRotation * Quaternion.AngleAxis(degrees, axis); }
     public void RotateAroundLocal(Vector3 axis, float radians) { Rotate(axis, radians * Mathf.Rad2Deg); }
   }
@@ -165,7 +168,8 @@ namespace UnityEngine {
       velocity += mode == ForceMode.Impulse ? force : force * Time.deltaTime;
     }
     public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.rotation * force, mode); }
-    public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => Quaternion.Inverse(transform.rotation) * velocity;
+    // World velocity at a local point; with no spin here, every point moves as the body does.
+    public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => velocity;
   }
 
   public class Collider : Component {

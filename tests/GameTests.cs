@@ -81,7 +81,7 @@ public class MenuJobs : Playing {
     Assert.NotNull(Find("GameController"));
     Assert.Contains("Selected Ship: Falcon", output);
     Assert.True(Find("Falcon").activeSelf);
-    Assert.False(Find("Stumpy").activeSelf);
+    Assert.Null(Find("Stumpy"));
   }
 
   [Fact]
@@ -173,7 +173,7 @@ public class GameJobs : Playing {
     Hit(Find("Ship"), 10);
     string output = Hit(Find("Ship"), 10);
     Assert.Equal(1, Count(output, "Ship plays Explosion"));
-    Assert.False(Find("Stumpy").activeSelf);
+    Assert.Null(Find("Stumpy"));
     Assert.True(Get<GameController>("GameController").EndGame);
     Play("wait 145");
     Assert.NotNull(Find("Ships"));
