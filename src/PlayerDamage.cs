@@ -45,8 +45,8 @@ public class PlayerDamage : MonoBehaviour {
     audio.Play();
 
     // Children are hidden while the sound plays on this object.
-    foreach (Transform go in this.transform) {
-      go.gameObject.SetActive(false);
+    foreach (Transform child in this.transform) {
+      child.gameObject.SetActive(false);
     }
     // Parent is destroyed one second after the clip ends, letting the sound finish; a parent is
     // required.

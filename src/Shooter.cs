@@ -25,11 +25,11 @@ public class Shooter : MonoBehaviour {
       // break stops at that ship.
       if (tr.gameObject.activeSelf && tr.gameObject.layer == ShipLayer) {
         CurrentShip = tr.gameObject;
-        foreach (Transform tr2 in tr) {
-          if (tr2.name.EndsWith(" Model")) {
-            foreach (Transform tr3 in tr2) {
-              if (tr3.name == ShooterPointName) {
-                ShooterPoints.Add(tr3.gameObject);
+        foreach (Transform model in tr) {
+          if (model.name.EndsWith(" Model")) {
+            foreach (Transform point in model) {
+              if (point.name == ShooterPointName) {
+                ShooterPoints.Add(point.gameObject);
               }
             }
           }
@@ -57,8 +57,8 @@ public class Shooter : MonoBehaviour {
     if (damage != null && damage.Exploding) {
       return;
     }
-    foreach (GameObject lp in ShooterPoints) {
-      GameObject ammo = (GameObject) Instantiate(AmmoObject, lp.transform.position,
+    foreach (GameObject point in ShooterPoints) {
+      GameObject ammo = (GameObject) Instantiate(AmmoObject, point.transform.position,
                                                  Quaternion.identity);
       // AmmoLayer is what hit checks compare against.
       ammo.layer = AmmoLayer;
