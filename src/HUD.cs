@@ -48,7 +48,7 @@ public class HUD: MonoBehaviour {
   public void EndGameHUD(int windowId) {
     GUILayout.BeginVertical();
     GUILayout.Label("Score", EndGameLabelStyle);
-    GUILayout.Label(GameController.Score + string.Empty, EndGameScoreStyle);
+    GUILayout.Label(GameController.Score.ToString(), EndGameScoreStyle);
     GUILayout.Label("Game over.. You have to restart", EndGameOtherStyle);
     GUILayout.Label("Game by Jordan Sample", EndGameOtherStyle);
     GUILayout.Label("http://jordan-sample.example", EndGameOtherStyle);
