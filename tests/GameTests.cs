@@ -48,7 +48,7 @@ public abstract class Playing {
   }
 }
 
-public class MenuJobs : Playing {
+public class MenuLevel : Playing {
   [Fact]
   public void EnrolmentShowsDefaultsFirstThenWhatEngageSaved() {
     string first = Start("wait 1");
@@ -99,7 +99,7 @@ public class MenuJobs : Playing {
 
 }
 
-public class GameJobs : Playing {
+public class GameLevel : Playing {
   [Fact]
   public void ShipGroupFliesOnAndDOrAStrafesAndRollsThenLevels() {
     StartGame();
